@@ -172,11 +172,11 @@ public class Boss4 : MonoBehaviour {
 				facing = "left";
 
 		} else if (behavior == "dead") {
-			// While dead, the boss keeps rising toward y_max in 0.3 s steps, with no end callback.
+			// While dead, the boss falls to y_min at speed 0.3, with no end callback.
 			if (!transition.playing) {
 				transition.v_list.Clear ();
 				Vector3 temp = transform.position;
-				temp.y = y_max;
+				temp.y = y_min;
 				transition.play (transform.position, temp, 0.3f, null, "");
 			}
 		}
