@@ -68,13 +68,13 @@ namespace UnityEngine {
 			while ((due = timers.Where(t => t.at <= Time.time + 1e-4f).OrderBy(t => t.at).FirstOrDefault()) != null) {
 				if (due.routine != null) {
 					resume(due);
-				} else if (due.rate > 0) {
-					due.at += due.rate;
-				} else {
-					timers.Remove(due);
+					continue;
 				}
-				if (due.routine == null)
-					call(due.owner, due.method);
+				if (due.rate > 0)
+					due.at += due.rate;
+				else
+					timers.Remove(due);
+				call(due.owner, due.method);
 			}
 			foreach (GameObject g in destroying.OfType<GameObject>().ToArray())
 				remove(g);

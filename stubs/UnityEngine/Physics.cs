@@ -99,8 +99,9 @@ namespace UnityEngine {
 					ignored.Remove(pair);
 		}
 
-		static bool solid(Collider2D a, Collider2D b) =>
-			!a.isTrigger && !b.isTrigger && !ignored.Contains((a.gameObject.layer, b.gameObject.layer));
+		/// <summary>Two solid colliders on layers that pass through each other.</summary>
+		static bool passing(Collider2D a, Collider2D b) =>
+			!a.isTrigger && !b.isTrigger && ignored.Contains((a.gameObject.layer, b.gameObject.layer));
 
 		/// <summary>How far a and b overlap on each axis; both positive when they overlap.</summary>
 		static Vector2 overlap(Collider2D a, Collider2D b) {
@@ -118,7 +119,7 @@ namespace UnityEngine {
 				for (int j = i + 1; j < colliders.Length; j++) {
 					Collider2D a = colliders[i], b = colliders[j];
 					Vector2 o = overlap(a, b);
-					if (a.gameObject == b.gameObject || o.x <= 0 || o.y <= 0 || !a.isTrigger && !b.isTrigger && !solid(a, b))
+					if (a.gameObject == b.gameObject || o.x <= 0 || o.y <= 0 || passing(a, b))
 						continue;
 					now.Add((a, b));
 					if (touching.Contains((a, b)) || !a.live || !b.live)
@@ -147,7 +148,7 @@ namespace UnityEngine {
 			CircleCollider2D circle = body.GetComponent<CircleCollider2D>();
 			if (!circle || !circle.enabled || circle.isTrigger)
 				return;
-			foreach (Collider2D other in colliders.Where(c => c.gameObject != body.gameObject && solid(circle, c))) {
+			foreach (Collider2D other in colliders.Where(c => c.gameObject != body.gameObject && !c.isTrigger && !passing(circle, c))) {
 				Vector2 o = overlap(circle, other), d = circle.center - other.center;
 				if (o.x <= 0 || o.y <= 0)
 					continue;
