@@ -20,7 +20,7 @@ public class CameraFollow : MonoBehaviour {
 		borderLeft = GameObject.Find ("borders").transform.FindChild ("borderLeft");
 		borderRight = GameObject.Find ("borders").transform.FindChild ("borderRight");
 
-		aspect = Screen.width / Screen.height;
+		aspect = (float)Screen.width / Screen.height;
 		setZoom ();
 
 		Vector3[] corners = new Vector3[4];

@@ -55,6 +55,7 @@ public class PlayerControl : MonoBehaviour {
 	private bool shooting;
 
 	private bool jumpButtonPressed;
+	private bool jumpButtonClicked;
 	private bool leftButtonPressed;
 	private bool rightButtonPressed;
 
@@ -354,7 +355,8 @@ public class PlayerControl : MonoBehaviour {
 				rightButtonPressed = true;
 		}
 		
-		jumpButtonPressed = false;
+		jumpButtonPressed = jumpButtonClicked;
+		jumpButtonClicked = false;
 		if(jumpButton)
 		{
 			if(jumpButton.GetComponent<Button>().colors.pressedColor * jumpButton.GetComponent<Button>().colors.colorMultiplier == jumpButton.GetComponent<CanvasRenderer>().GetColor())
@@ -502,7 +504,7 @@ public class PlayerControl : MonoBehaviour {
 	public void onPressJumpButton()
 	{
 		if(!jumping)
-			jumpButtonPressed = true;
+			jumpButtonClicked = true;
 	
 	}
 

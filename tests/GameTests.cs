@@ -52,6 +52,10 @@ public class GameTests {
 		Example.play ("14 tright");
 		Assert.True (player.transform.position.x > 52);
 		Assert.InRange (camera.position.x, 51f, 52f);
+		Screen.width = 450;
+		open (1);
+		Screen.width = 800;
+		Assert.Equal (-34f, GameObject.Find ("camera").GetComponent<CameraFollow> ().minXAndY.x);
 	}
 
 	[Fact]
@@ -174,7 +178,7 @@ public class GameTests {
 		AudioSource bossMusic = GameObject.Find ("GameManager").GetComponents<AudioSource> () [2];
 		Example.play ("0.4 jump");
 		Assert.Equal (157.5f, camera.minXAndY.y);
-		Assert.Equal (32f, camera.maxXAndY.x);
+		Assert.Equal (34f, camera.maxXAndY.x);
 		Example.play ("2.8");
 		Assert.False (bossMusic.isPlaying);
 		Assert.Equal ("", anim (GameObject.Find ("Boss4")));
