@@ -450,7 +450,7 @@ public class PlayerControl : MonoBehaviour {
 
 	void createWeapon()
 	{
-		GameObject weapons = (GameObject)Instantiate(weaponsPrefab, spriteObj.FindChild("weaponSpawn").position, transform.rotation);
+		GameObject weapons = Instantiate(weaponsPrefab, spriteObj.FindChild("weaponSpawn").position, transform.rotation);
 		Bullet bul = weapons.GetComponent<Bullet>();
 		bul.shooter = gameObject.transform;
 		Vector3 theScale = weapons.transform.localScale;
