@@ -117,8 +117,7 @@ public class CameraFollow : MonoBehaviour {
 
 
 	private void setZoom(){
-		var mcamera = GetComponent<Camera>();
-		mcamera.orthographicSize = zoom/aspect;
+		camera.orthographicSize = zoom/aspect;
 	}
 
 }
